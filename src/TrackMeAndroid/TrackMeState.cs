@@ -1,0 +1,12 @@
+namespace TrackMeAndroid
+{
+    public enum TrackMeState
+    {
+        Disconnected,
+        Connecting,
+        LocationNotAvailable,
+        ConnectionFailed,
+        Connected,
+        Reconnecting
+    }
+}
