@@ -12,7 +12,7 @@ namespace TrackMeAndroid
 {
     public class TrackMeClient
     {
-        private const string url = "https://location-stream.example";
+        private static readonly string url = Environment.GetEnvironmentVariable("TRACKME_URL") ?? "https://location-stream.example";
 
         public event EventHandler<TrackMeStateChangedEventArgs> StateChanged;
         public event EventHandler<LocationChangedEventArgs> LocationChanged;
