@@ -14,8 +14,6 @@ using Android.Views;
 using Android.Widget;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace TrackMeAndroid.Tests
 {
     public class JobTests : IClassFixture<TrackMeServer>, IDisposable
