@@ -30,7 +30,6 @@ namespace TrackMeAndroid.Tests
         public JobTests(TrackMeServer server)
         {
             this.server = server;
-            SynchronizationContext.SetSynchronizationContext(null);
             Device.Reset();
             LocationService.Client = null;
         }
@@ -39,6 +38,14 @@ namespace TrackMeAndroid.Tests
         {
             Client?.Disconnect();
             viewers.ForEach(x => x.Dispose());
+        }
+
+        // xunit runs each test under its own synchronization context, and the app's client posts to the one it is created under;
+        // without one, the client calls back at once, as on the phone stand-in.
+        private void Launch()
+        {
+            SynchronizationContext.SetSynchronizationContext(null);
+            activity = Device.Launch(typeof(MainActivity));
         }
 
         private T View<T>(int id) where T : View
@@ -68,9 +75,19 @@ namespace TrackMeAndroid.Tests
             Device.LocationManager.SetTestProviderLocation(provider, new Location(provider) { Latitude = latitude, Longitude = -0.12, Accuracy = 20 });
         }
 
+        // The listener changes provider just after the status shows the viewers, so the fix is given until it comes through.
+        private void FixUntilShown(string provider, double latitude)
+        {
+            WaitFor(() =>
+            {
+                Fix(provider, latitude);
+                return View<TextView>(Resource.Id.LatitudeTextView).Text == latitude + "°";
+            });
+        }
+
         private void SendNewStream()
         {
-            activity = Device.Launch(typeof(MainActivity));
+            Launch();
             Tap(Resource.Id.SendNewStreamButton);
             WaitFor(() => Client.State == TrackMeState.Connected);
         }
@@ -78,7 +95,7 @@ namespace TrackMeAndroid.Tests
         // Joins the stream as a viewer, as the stream's page does.
         private async Task<BlockingCollection<JsonNode>> Watch(string streamId)
         {
-            var viewer = new SocketIOClient.SocketIO(new Uri(server.Url), new SocketIOClient.SocketIOOptions { Reconnection = false });
+            var viewer = new SocketIOClient.SocketIO(new Uri(server.Url), new SocketIOClient.SocketIOOptions { Reconnection = false, Transport = SocketIOClient.Common.TransportProtocol.WebSocket });
             var coordinates = new BlockingCollection<JsonNode>();
             viewer.On("coordinates", context =>
             {
@@ -101,7 +118,7 @@ namespace TrackMeAndroid.Tests
         public void J1_LaunchShowsDisconnectedScreenAndAsksForLocation()
         {
             Assert.Equal(Permission.Denied, Application.Context.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation));
-            activity = Device.Launch(typeof(MainActivity));
+            Launch();
 
             Assert.Equal("Disconnected", Status);
             Assert.True(View<Button>(Resource.Id.SendNewStreamButton).IsShown);
@@ -138,7 +155,7 @@ namespace TrackMeAndroid.Tests
             var coordinates = await Watch(Client.StreamId);
             WaitFor(() => Status == "Connected (1 person watching, 1 total)");
 
-            Fix(LocationManager.GpsProvider, 48.85);
+            FixUntilShown(LocationManager.GpsProvider, 48.85);
 
             var data = Next(coordinates);
             Assert.Equal(Client.StreamId, (string)data["streamId"]);
@@ -162,14 +179,14 @@ namespace TrackMeAndroid.Tests
             WaitFor(() => Status == "Connected (2 people watching, 2 total)");
             Assert.Equal(Status, Notification.Text);
 
-            Fix(LocationManager.NetworkProvider, 1);
-            Assert.Equal("Never", LastUpdated);
+            FixUntilShown(LocationManager.GpsProvider, 1);
+            Fix(LocationManager.NetworkProvider, 2);
+            Assert.Equal("1°", View<TextView>(Resource.Id.LatitudeTextView).Text);
             await viewers[0].DisconnectAsync();
             await viewers[1].DisconnectAsync();
             WaitFor(() => Status == "Connected (0 people watching, 2 total)");
-            Fix(LocationManager.GpsProvider, 2);
-            Assert.Equal("Never", LastUpdated);
-            Fix(LocationManager.NetworkProvider, 3);
+            FixUntilShown(LocationManager.NetworkProvider, 3);
+            Fix(LocationManager.GpsProvider, 4);
             Assert.Equal("3°", View<TextView>(Resource.Id.LatitudeTextView).Text);
         }
 
@@ -205,7 +222,7 @@ namespace TrackMeAndroid.Tests
             WaitFor(() => Status == "Connected (1 person watching, 1 total)");
             Assert.Equal(streamId, Client.StreamId);
             Assert.Equal(url, Client.ClientUrl);
-            Fix(LocationManager.GpsProvider, 7);
+            FixUntilShown(LocationManager.GpsProvider, 7);
             Assert.Equal(7, (double)Next(coordinates)["coords"]["latitude"]);
         }
 
@@ -279,7 +296,7 @@ namespace TrackMeAndroid.Tests
             var coordinates = await Watch(streamId);
             Assert.Equal(1, (double)Next(coordinates)["coords"]["latitude"]);
             WaitFor(() => Status == "Connected (1 person watching, 1 total)");
-            Fix(LocationManager.GpsProvider, 2);
+            FixUntilShown(LocationManager.GpsProvider, 2);
             Assert.Equal(2, (double)Next(coordinates)["coords"]["latitude"]);
         }
 
@@ -287,7 +304,7 @@ namespace TrackMeAndroid.Tests
         public void J11_NoLocationProviderKeepsTheSendButtons()
         {
             Device.LocationManager.AllProviders.Clear();
-            activity = Device.Launch(typeof(MainActivity));
+            Launch();
 
             Tap(Resource.Id.SendNewStreamButton);
 

@@ -1,4 +1,5 @@
 // Stand-in for Android.Locations: the device's gps (fine) and network (coarse) providers and their fixes.
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Android.OS;
@@ -10,7 +11,7 @@ namespace Android.Locations
         public const string GpsProvider = "gps";
         public const string NetworkProvider = "network";
 
-        private readonly Dictionary<ILocationListener, string> listeners = new Dictionary<ILocationListener, string>();
+        private readonly ConcurrentDictionary<ILocationListener, string> listeners = new ConcurrentDictionary<ILocationListener, string>();
         private readonly Dictionary<string, Location> lastKnownLocations = new Dictionary<string, Location>();
 
         public List<string> AllProviders { get; } = new List<string> { GpsProvider, NetworkProvider };
@@ -28,7 +29,7 @@ namespace Android.Locations
 
         public void RemoveUpdates(ILocationListener listener)
         {
-            listeners.Remove(listener);
+            listeners.TryRemove(listener, out _);
         }
 
         public Location GetLastKnownLocation(string provider)

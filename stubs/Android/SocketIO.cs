@@ -26,26 +26,31 @@ namespace SocketIO.Client
 
     public class Socket
     {
-        private const string ClientDisconnect = "io client disconnect";
-
         private readonly global::SocketIOClient.SocketIO io;
         private readonly Dictionary<string, Action<Java.Lang.Object[]>> listeners = new Dictionary<string, Action<Java.Lang.Object[]>>();
         private Task sending = Task.CompletedTask;
         private bool opening;
+        private bool open;
 
         internal Socket(string uri, IO.Options options)
         {
             // The Java client's reconnection gives up at once with ReconnectionAttempts -1, as the app sets it,
             // so the app reconnects by itself: each Connect() is one attempt.
+            // It opens on WebSocket at once, as SocketIOClient can lose what is sent while it upgrades from polling.
             io = new global::SocketIOClient.SocketIO(new Uri(uri), new global::SocketIOClient.SocketIOOptions
             {
                 Reconnection = false,
+                Transport = global::SocketIOClient.Common.TransportProtocol.WebSocket,
                 ConnectionTimeout = TimeSpan.FromMilliseconds(options.Timeout)
             });
-            io.OnConnected += (o, e) => Raise("connect");
+            io.OnConnected += (o, e) =>
+            {
+                open = true;
+                Raise("connect");
+            };
             io.OnDisconnected += (o, reason) =>
             {
-                if (reason != ClientDisconnect)
+                if (Closed())
                 {
                     Raise("disconnect");
                 }
@@ -94,10 +99,21 @@ namespace SocketIO.Client
 
         public void Disconnect()
         {
-            if (io.Connected)
+            if (io.Connected && Closed())
             {
                 io.DisconnectAsync().Wait();
                 Raise("disconnect");
+            }
+        }
+
+        // Whether the connection was open: it raises disconnect once, whichever side closes it.
+        private bool Closed()
+        {
+            lock (listeners)
+            {
+                var wasOpen = open;
+                open = false;
+                return wasOpen;
             }
         }
 
