@@ -267,6 +267,7 @@ namespace TrackMeAndroid.Tests
 
             Notification.ContentIntent.Send();
             Assert.Same(activity, Device.Activities.Single());
+            var closed = activity;
             Device.Back();
             Notification.ContentIntent.Send();
             activity = Device.Activities.Single();
@@ -276,6 +277,8 @@ namespace TrackMeAndroid.Tests
             Assert.Null(Notification);
             Assert.Equal(TrackMeState.Disconnected, Client.State);
             Assert.Equal("Disconnected", Status);
+            // The activity closed with back no longer follows the client.
+            Assert.Equal("Connected (0 people watching, 0 total)", closed.FindViewById<TextView>(Resource.Id.StatusTextView).Text);
         }
 
         [Fact]

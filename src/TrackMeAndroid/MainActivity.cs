@@ -34,6 +34,10 @@ namespace TrackMeAndroid
         private TextView accuracyTextView;
         private LinearLayout sendToButtons;
 
+        private EventHandler<TrackMeStateChangedEventArgs> stateChangedHandler;
+        private EventHandler<LocationChangedEventArgs> locationChangedHandler;
+        private EventHandler<ClientsChangedEventArgs> clientsChangedHandler;
+
         private void SetState(TrackMeState state)
         {
             var preConnect = state == TrackMeState.Disconnected
@@ -90,15 +94,15 @@ namespace TrackMeAndroid
                     TrackMeAndroid.LocationService.Client = new TrackMeClient((LocationManager)GetSystemService(LocationService));
                 }
                 client = TrackMeAndroid.LocationService.Client;
-                client.StateChanged += (o, e) => SetState(e.State);
-                client.LocationChanged += (o, e) =>
+                client.StateChanged += stateChangedHandler = (o, e) => SetState(e.State);
+                client.LocationChanged += locationChangedHandler = (o, e) =>
                 {
                     lastUpdatedTextView.Text = DateTime.Now.ToString();
                     latitudeTextView.Text = e.Location.Latitude + "°";
                     longitudeTextView.Text = e.Location.Longitude + "°";
                     accuracyTextView.Text = e.Location.Accuracy + "m";
                 };
-                client.ClientsChanged += (o, e) =>
+                client.ClientsChanged += clientsChangedHandler = (o, e) =>
                 {
                     if (client.State == TrackMeState.Connected)
                     {
@@ -177,6 +181,14 @@ namespace TrackMeAndroid
             {
                 RequestPermissions(locationPermissions, 0);
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            client.StateChanged -= stateChangedHandler;
+            client.LocationChanged -= locationChangedHandler;
+            client.ClientsChanged -= clientsChangedHandler;
+            base.OnDestroy();
         }
 
         private void TryStartIntent(Intent intent)

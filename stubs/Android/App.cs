@@ -45,6 +45,10 @@ namespace Android.App
         {
         }
 
+        protected internal virtual void OnDestroy()
+        {
+        }
+
         public void SetContentView(int layoutResID)
         {
             var resource = GetType().Assembly.GetTypes().First(x => x.Name == "Resource");

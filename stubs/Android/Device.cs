@@ -48,7 +48,9 @@ namespace Android.App
 
         public static void Back()
         {
+            var activity = Activities[Activities.Count - 1];
             Activities.RemoveAt(Activities.Count - 1);
+            activity.OnDestroy();
         }
     }
 }
