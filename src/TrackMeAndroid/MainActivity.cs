@@ -121,7 +121,7 @@ namespace TrackMeAndroid
             resumeLastStreamButton.Click += (o, e) =>
             {
                 StartService();
-                client.Connect(GetOrCreateSeretKey(), GetLastStreamId());
+                client.Connect(GetOrCreateSecretKey(), GetLastStreamId());
             };
             stopSendingButton = FindViewById<Button>(Resource.Id.StopSendingButton);
             stopSendingButton.Click += (o, e) =>
@@ -216,7 +216,7 @@ namespace TrackMeAndroid
             editor.Commit();
         }
 
-        private string GetOrCreateSeretKey()
+        private string GetOrCreateSecretKey()
         {
             var preferences = OpenPreferences();
             string key = preferences.GetString("secretKey", null);
