@@ -16,13 +16,7 @@ namespace TrackMeAndroid
 		}
 
 		[return: GeneratedEnum]
-		public override
-#if __ANDROID_26__  
-		StartCommandResult
-#else
-		StartCommandResult
-#endif 
-		OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId)
+		public override StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId)
 		{
 			if (intent?.Action == Constants.StartService)
 			{
