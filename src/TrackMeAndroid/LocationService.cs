@@ -83,9 +83,7 @@ namespace TrackMeAndroid
             var notificationIntent = new Intent(this, typeof(MainActivity));
             notificationIntent.SetAction(Constants.ActionMainActivity);
             notificationIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
-            var pendingIntent = PendingIntent.GetActivity(this, 0, notificationIntent, PendingIntentFlags.UpdateCurrent);
-
-            return pendingIntent;
+            return PendingIntent.GetActivity(this, 0, notificationIntent, PendingIntentFlags.UpdateCurrent);
         }
 
         Notification.Action BuildStopServiceAction()
@@ -94,9 +92,7 @@ namespace TrackMeAndroid
             stopServiceIntent.SetAction(Constants.StopService);
             var stopServicePendingIntent = PendingIntent.GetService(this, 0, stopServiceIntent, 0);
 
-            var builder = new Notification.Action.Builder(17301533, "Stop Sending", stopServicePendingIntent);
-
-            return builder.Build();
+            return new Notification.Action.Builder(17301533, "Stop Sending", stopServicePendingIntent).Build();
         }
 
         public override void OnDestroy()
