@@ -106,7 +106,7 @@ namespace TrackMeAndroid
                 var coords = new JSONObject()
                     .Put("latitude", e.Location.Latitude)
                     .Put("longitude", e.Location.Longitude)
-                    .Put("accuracy", (double)e.Location.Accuracy);
+                    .Put("accuracy", e.Location.Accuracy);
                 var obj = new JSONObject().Put("streamId", StreamId).Put("coords", coords);
                 socket.Emit("coordinates", obj);
 

@@ -23,6 +23,11 @@ namespace Org.Json
             return this;
         }
 
+        public JSONObject Put(string name, double value)
+        {
+            return Put(name, (object)value);
+        }
+
         public Java.Lang.Object Get(string name)
         {
             return Wrap(Json[name]);
